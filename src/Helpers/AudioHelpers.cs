@@ -116,7 +116,7 @@ public static class AudioHelpers
             Take = TimeSpan.FromMilliseconds(file1.TotalTime.TotalMilliseconds + 300)
         };
 
-        out1.AddMixerInput(file1);
+        out1.AddMixerInput((ISampleProvider)file1);
         out1.AddMixerInput(file2AsRawSource);
 
         Debug.WriteLine("INIT");
