@@ -39,12 +39,10 @@ public partial class AnswerWindow
     }
 
     /// <summary>
-    /// Reports the Stop button to the owner before closing; the owner matches no rule for the
-    /// "Stop" tag, so it only advances the word count and presses Start again.
+    /// Closes the window without reporting to the owner, so no further word is played.
     /// </summary>
     private void Stop_Click(object sender, RoutedEventArgs e)
     {
-        DataChanged?.Invoke(sender, new EventArgs());
         Close();
     }
 
@@ -83,10 +81,20 @@ public partial class AnswerWindow
         var rightVolume = ((MainWindow)Owner).rightVolume;
         var startSnr = ((MainWindow)Owner)._startSnr;
         var currentSnr = ((MainWindow)Owner)._currentSnr;
+        leftButtonSelected = ((MainWindow)Owner).leftButtonSelected;
+        rightButtonSelected = ((MainWindow)Owner).rightButtonSelected;
 
-        // Word keys run from 1 to Count, so at Count the last word is still shown and played after
-        // the message.
-        if (_wordCount == wordsList.Count) MessageBox.Show("Session has been completed", "Completed", MessageBoxButton.OK, MessageBoxImage.Information);
+        // Word keys run from 1 to Count, so past Count every word has been answered.
+        if (_wordCount > wordsList.Count)
+        {
+            MessageBox.Show("Session has been completed", "Completed", MessageBoxButton.OK, MessageBoxImage.Information);
+            return;
+        }
+
+        // PlayWord puts both channels back after each word, so the unselected ear is turned down
+        // again before every word.
+        if (leftButtonSelected == false) defaultDevice.AudioEndpointVolume.Channels[0].VolumeLevel = -60.0f;
+        if (rightButtonSelected == false) defaultDevice.AudioEndpointVolume.Channels[1].VolumeLevel = -60.0f;
         WordLabel.Content = wordsList[_wordCount].Word;
         SnrValue.Text = currentSnr.ToString(CultureInfo.InvariantCulture);
         InvalidateVisual();

@@ -211,7 +211,7 @@ public partial class MainWindow
 
    
     /// <summary>
-    /// Runs on Correct, Wrong and Stop. The sender must be a Button whose Tag is set, or the cast
+    /// Runs on Correct and Wrong. The sender must be a Button whose Tag is set, or the cast
     /// and ToString throw.
     /// </summary>
     private void AnswerWindow_DataChanged(object sender, EventArgs e)

@@ -11,9 +11,8 @@ namespace WordsInNoise.Helpers;
 public static class AudioHelpers
 {
     /// <summary>
-    /// The buffer holds one second of samples per channel for each read. The sum is divided by half
-    /// the buffer length, not by the total samples read, so the result depends on file length. A
-    /// silent file gives rms 0 and db of negative infinity.
+    /// The buffer holds one second of samples per channel for each read. The sum is divided by the
+    /// total samples read. A silent file gives rms 0 and db of negative infinity.
     /// </summary>
     public static AudioCalculation CalculateTrackDecibel(string audioPath)
     {
@@ -24,11 +23,13 @@ public static class AudioHelpers
         {
             var buffer = new float[fileReader.WaveFormat.SampleRate];
             double sum = 0;
+            long count = 0;
 
             int read;
             do
             {
                 read = fileReader.Read(buffer, 0, buffer.Length);
+                count += read;
 
                 for (var n = 0; n < read; n++)
                 {
@@ -41,7 +42,7 @@ public static class AudioHelpers
                 }
             } while (read > 0);
 
-            rms = Math.Sqrt(sum / (buffer.Length / 2));
+            rms = Math.Sqrt(sum / count);
             db = 20 * Math.Log10(rms);
         }
 
@@ -70,9 +71,8 @@ public static class AudioHelpers
         Debug.WriteLine($"noise: {noiseCalculation.Decibels}");
 
         var correctionFactor = words.CorrectionFactor;
-        // The word level plus its correction is divided by the noise level, not subtracted. Both
-        // dB values are usually negative.
-        var fileSnr = (wordsCalculation.Decibels + correctionFactor) / noiseCalculation.Decibels;
+        // The word level plus its correction, less the noise level.
+        var fileSnr = wordsCalculation.Decibels + correctionFactor - noiseCalculation.Decibels;
         Debug.WriteLine($"SNR: {fileSnr}");
 
         var targetSnr = Convert.ToDouble(currentSnr);
@@ -97,7 +97,7 @@ public static class AudioHelpers
         wordsCalculation = CalculateTrackDecibel(outputFile);
         noiseCalculation = CalculateTrackDecibel(noisePath);
 
-        fileSnr = (wordsCalculation.Decibels + correctionFactor) / noiseCalculation.Decibels;
+        fileSnr = wordsCalculation.Decibels + correctionFactor - noiseCalculation.Decibels;
         Debug.WriteLine($"SNR final: {fileSnr}");
 
         Debug.WriteLine("-------------------");
