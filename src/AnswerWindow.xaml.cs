@@ -58,10 +58,12 @@ public partial class AnswerWindow
 
     /// <summary>
     /// The owner hid itself when opening this window, so closing here is the only place it is shown
-    /// again.
+    /// again. The saved ear volumes are put back too, in case no word was played after Play.
     /// </summary>
     private void Window_Closed(object sender, EventArgs e)
     {
+        ((MainWindow)Owner).defaultDevice.AudioEndpointVolume.Channels[0].VolumeLevel = ((MainWindow)Owner).leftVolume;
+        ((MainWindow)Owner).defaultDevice.AudioEndpointVolume.Channels[1].VolumeLevel = ((MainWindow)Owner).rightVolume;
         Owner.Visibility = Visibility.Visible;
     }
 

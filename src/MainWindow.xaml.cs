@@ -104,13 +104,36 @@ public partial class MainWindow
     }
 
     /// <summary>
-    /// Order matters: the ear and listener checks must pass before any endpoint volume is changed,
-    /// since the volume is only put back after a word plays.
+    /// Order matters: the ear and listener checks and the number fields must pass before any
+    /// endpoint volume is changed, since the volume is only put back after a word plays or the
+    /// answer window closes.
     /// </summary>
     private void Play_Click(object sender, RoutedEventArgs e)
     {
         if (!CheckSelectedEars()) return;
         if (!CheckListenerCode()) return;
+
+        wordsList = FileHelpers.GetWords(ListsCombobox.SelectedValue.ToString());
+        noiseFilename = FileHelpers.GetNoiseFile(MaskerFilesCombobox.SelectedValue.ToString());
+
+        try
+        {
+            _startSnr = Convert.ToDouble(StartSnrValue.Text);
+            _currentSnr = _startSnr;
+
+            _initialStepSnr = Convert.ToDouble(InitialStepValue.Text);
+            _currentStepSize = _initialStepSnr;
+            _finalStepSnr = Convert.ToDouble(FinalStepValue.Text);
+
+            _maxTrials = Convert.ToInt32(MaxTrialsValue.Text);
+        }
+        catch (FormatException)
+        {
+            MessageBox.Show("Please type a number in each session field before starting the session!", "Error",
+                MessageBoxButton.OK, MessageBoxImage.Warning);
+
+            return;
+        }
 
         defaultDevice = deviceEnumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
         // The current channel levels are saved first so PlayWord can restore them after playback;
@@ -119,19 +142,6 @@ public partial class MainWindow
         if (leftButtonSelected == false) defaultDevice.AudioEndpointVolume.Channels[0].VolumeLevel = -60.0f;
         rightVolume = defaultDevice.AudioEndpointVolume.Channels[1].VolumeLevel;
         if (rightButtonSelected == false) defaultDevice.AudioEndpointVolume.Channels[1].VolumeLevel = -60.0f;
-
-
-        wordsList = FileHelpers.GetWords(ListsCombobox.SelectedValue.ToString());
-        noiseFilename = FileHelpers.GetNoiseFile(MaskerFilesCombobox.SelectedValue.ToString());
-
-        _startSnr = Convert.ToDouble(StartSnrValue.Text);
-        _currentSnr = _startSnr;
-
-        _initialStepSnr = Convert.ToDouble(InitialStepValue.Text);
-        _currentStepSize = _initialStepSnr;
-        _finalStepSnr = Convert.ToDouble(FinalStepValue.Text);
-
-        _maxTrials = Convert.ToInt32(MaxTrialsValue.Text);
 
         // Each session starts going down with the first word, at the starting SNR and the initial
         // step size.
@@ -167,14 +177,13 @@ public partial class MainWindow
     }
 
     /// <summary>
-    /// Only compares the sample rates of two fixed files; it plays nothing and the readers are not
-    /// disposed.
+    /// Only compares the sample rates of two fixed files; it plays nothing.
     /// </summary>
     private void AddNoise()
     {
 
-        var wavFileSource = new AudioFileReader(Directory.GetCurrentDirectory() + "\\Audio\\Words\\cake.wav");
-        var noiseFile = new AudioFileReader(Directory.GetCurrentDirectory() + "\\Audio\\Noise\\filtered babble.wav");
+        using var wavFileSource = new AudioFileReader(Directory.GetCurrentDirectory() + "\\Audio\\Words\\cake.wav");
+        using var noiseFile = new AudioFileReader(Directory.GetCurrentDirectory() + "\\Audio\\Noise\\filtered babble.wav");
 
         if (!wavFileSource.WaveFormat.SampleRate.Equals(noiseFile.WaveFormat.SampleRate))
             MessageBox.Show("Sample rate of audio and noise is not the same!", "Error",
@@ -229,12 +238,12 @@ public partial class MainWindow
                 _currentSnr -= _initialStepSnr;
 
 
-        // A wrong answer raises nothing: it lowers the SNR by 1 while above the final step value,
-        // and from then on the direction is up.
+        // A wrong answer raises the SNR by 1 while above the final step value, and from then on
+        // the direction is up.
         if (sendertag.Equals("Wrong", StringComparison.InvariantCultureIgnoreCase))
         {
             if (_currentSnr > _finalStepSnr)
-                _currentSnr--;
+                _currentSnr++;
             _downwards = false;
         }
 

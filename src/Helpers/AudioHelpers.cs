@@ -125,7 +125,7 @@ public static class AudioHelpers
         File.Delete(outputFile);
 
         // Busy-waits on the UI thread until playback stops, so the window does not respond during
-        // a word. The saved ear volumes are restored only here.
+        // a word. The saved ear volumes are restored after each word.
         while (true)
         {
             if (outputDeviceWave != null)
@@ -142,5 +142,8 @@ public static class AudioHelpers
                 }
             }
         }
+
+        file1.Dispose();
+        file2.Dispose();
     }
 }
