@@ -75,9 +75,7 @@ public static class AudioHelpers
         var fileSnr = wordsCalculation.Decibels + correctionFactor - noiseCalculation.Decibels;
         Debug.WriteLine($"SNR: {fileSnr}");
 
-        var targetSnr = Convert.ToDouble(currentSnr);
-
-        var snrDiff = targetSnr - fileSnr;
+        var snrDiff = currentSnr - fileSnr;
         Debug.WriteLine($"SNR Diff: {snrDiff}");
 
         // dB to amplitude ratio: a 6 dB difference gives a factor of about 2.0, and -6 dB gives
@@ -106,8 +104,6 @@ public static class AudioHelpers
         // The mixer runs at 22050 Hz mono float, so both inputs must match that format or
         // AddMixerInput throws.
         var out1 = new MixingSampleProvider(WaveFormat.CreateIeeeFloatWaveFormat(22050, 1));
-#pragma warning disable CS0618
-#pragma warning disable CS0618
         file1.Volume = (float)factor;
         // Noise runs 300 ms longer than the word so the word never ends on silence.
         var file2AsRawSource = new OffsetSampleProvider(file2)
