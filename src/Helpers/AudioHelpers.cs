@@ -61,8 +61,8 @@ public static class AudioHelpers
         var noisePath = noiseFilename ?? "";
         var outputFile = $"{Directory.GetCurrentDirectory()}/Audio/Words/mixed.wav";
 
-        var file1 = new AudioFileReader(wordPath);
-        var file2 = new AudioFileReader(noisePath);
+        var wordFile = new AudioFileReader(wordPath);
+        var noiseFile = new AudioFileReader(noisePath);
 
         var wordsCalculation = CalculateTrackDecibel(wordPath);
         var noiseCalculation = CalculateTrackDecibel(noisePath);
@@ -103,20 +103,20 @@ public static class AudioHelpers
 
         // The mixer runs at 22050 Hz mono float, so both inputs must match that format or
         // AddMixerInput throws.
-        var out1 = new MixingSampleProvider(WaveFormat.CreateIeeeFloatWaveFormat(22050, 1));
-        file1.Volume = (float)factor;
+        var mixer = new MixingSampleProvider(WaveFormat.CreateIeeeFloatWaveFormat(22050, 1));
+        wordFile.Volume = (float)factor;
         // Noise runs 300 ms longer than the word so the word never ends on silence.
-        var file2AsRawSource = new OffsetSampleProvider(file2)
+        var trimmedNoise = new OffsetSampleProvider(noiseFile)
         {
             SkipOver = TimeSpan.FromMilliseconds(0),
-            Take = TimeSpan.FromMilliseconds(file1.TotalTime.TotalMilliseconds + 300)
+            Take = TimeSpan.FromMilliseconds(wordFile.TotalTime.TotalMilliseconds + 300)
         };
 
-        out1.AddMixerInput((ISampleProvider)file1);
-        out1.AddMixerInput(file2AsRawSource);
+        mixer.AddMixerInput((ISampleProvider)wordFile);
+        mixer.AddMixerInput(trimmedNoise);
 
         Debug.WriteLine("INIT");
-        outputDeviceWave.Init(out1, false);
+        outputDeviceWave.Init(mixer, false);
         outputDeviceWave.Play();
         File.Delete(outputFile);
 
@@ -139,7 +139,7 @@ public static class AudioHelpers
             }
         }
 
-        file1.Dispose();
-        file2.Dispose();
+        wordFile.Dispose();
+        noiseFile.Dispose();
     }
 }
