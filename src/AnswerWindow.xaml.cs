@@ -69,13 +69,13 @@ public partial class AnswerWindow
 
     /// <summary>
     /// Reads the session state from the owner on each call, so the owner must be a MainWindow with
-    /// the word list loaded. The local word count shadows the field on this window.
+    /// the word list loaded.
     /// </summary>
     public void Start_Click(object sender, RoutedEventArgs e)
     {
         var wordsList = ((MainWindow)Owner).wordsList;
         var noiseFilename = ((MainWindow)Owner).noiseFilename;
-        var _wordCount = ((MainWindow)Owner)._wordCount;
+        var wordCount = ((MainWindow)Owner)._wordCount;
         var outputDeviceWave = ((MainWindow)Owner).outputDeviceWave;
         var outputDeviceNoise = ((MainWindow)Owner).outputDeviceNoise;
         var defaultDevice = ((MainWindow)Owner).defaultDevice;
@@ -87,7 +87,7 @@ public partial class AnswerWindow
         rightButtonSelected = ((MainWindow)Owner).rightButtonSelected;
 
         // Word keys run from 1 to Count, so past Count every word has been answered.
-        if (_wordCount > wordsList.Count)
+        if (wordCount > wordsList.Count)
         {
             MessageBox.Show("Session has been completed", "Completed", MessageBoxButton.OK, MessageBoxImage.Information);
             return;
@@ -97,13 +97,13 @@ public partial class AnswerWindow
         // again before every word.
         if (leftButtonSelected == false) defaultDevice.AudioEndpointVolume.Channels[0].VolumeLevel = -60.0f;
         if (rightButtonSelected == false) defaultDevice.AudioEndpointVolume.Channels[1].VolumeLevel = -60.0f;
-        WordLabel.Content = wordsList[_wordCount].Word;
+        WordLabel.Content = wordsList[wordCount].Word;
         SnrValue.Text = currentSnr.ToString(CultureInfo.InvariantCulture);
         InvalidateVisual();
         // PlayWord blocks until playback stops. Its ref results land in these locals, not in the
         // owner's fields.
-        AudioHelpers.PlayWord(wordsList[_wordCount], noiseFilename, ref outputDeviceWave, ref outputDeviceNoise,
-            ref defaultDevice, ref leftVolume, ref rightVolume, startSnr, ref currentSnr, ref _wordCount);
+        AudioHelpers.PlayWord(wordsList[wordCount], noiseFilename, ref outputDeviceWave, ref outputDeviceNoise,
+            ref defaultDevice, ref leftVolume, ref rightVolume, startSnr, ref currentSnr, ref wordCount);
     }
 
     #region Helpers

@@ -49,15 +49,15 @@ public static class AudioHelpers
         return new AudioCalculation { Decibels = db, Rms = rms };
     }
 
-    public static void PlayWord(ListItem words, string noiseFilename, ref WaveOutEvent outputDeviceWave,
+    public static void PlayWord(ListItem word, string noiseFilename, ref WaveOutEvent outputDeviceWave,
         ref WaveOutEvent outputDeviceNoise, ref MMDevice defaultDevice, ref float leftVolume,
         ref float rightVolume, double startSnr, ref double currentSnr, ref int wordCount)
     {
-        Debug.WriteLine(words.Word);
+        Debug.WriteLine(word.Word);
 
         // Word audio is expected as Audio/Words/<word>.wav under the working directory; an empty
         // noise name makes the reader throw.
-        var wordPath = $"{Directory.GetCurrentDirectory()}/Audio/Words/{words.Word}.wav";
+        var wordPath = $"{Directory.GetCurrentDirectory()}/Audio/Words/{word.Word}.wav";
         var noisePath = noiseFilename ?? "";
         var outputFile = $"{Directory.GetCurrentDirectory()}/Audio/Words/mixed.wav";
 
@@ -70,7 +70,7 @@ public static class AudioHelpers
         Debug.WriteLine($"wave: {wordsCalculation.Decibels}");
         Debug.WriteLine($"noise: {noiseCalculation.Decibels}");
 
-        var correctionFactor = words.CorrectionFactor;
+        var correctionFactor = word.CorrectionFactor;
         // The word level plus its correction, less the noise level.
         var fileSnr = wordsCalculation.Decibels + correctionFactor - noiseCalculation.Decibels;
         Debug.WriteLine($"SNR: {fileSnr}");

@@ -41,9 +41,9 @@ public static class FileHelpers
     /// <summary>
     /// Unknown names give an empty path, which fails later when the file is opened.
     /// </summary>
-    public static string GetNoiseFile(string listName)
+    public static string GetNoiseFile(string maskerName)
     {
-        switch (listName)
+        switch (maskerName)
         {
             case "Filtered babble":
                 return $"{Directory.GetCurrentDirectory()}/Audio/Noise/filtered babble.wav";
